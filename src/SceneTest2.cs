@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SceneTest2 : MonoBehaviour
+{
+	void Start ()
+    {
+	        
+	}
+	
+    void Update ()
+    {
+	
+	    }
+}
