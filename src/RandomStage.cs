@@ -191,11 +191,11 @@ public class RandomStage : Stage {
     }
 
     GameObject genRockL () {
-        return Util.createPrefab("map/prefab/rockl" + (int)(UnityEngine.Random.value * 6), null);
+        return Util.createPrefab("map/prefab/rockl" + (int)(UnityEngine.Random.value * 6), (GameObject)null);
     }
 
     GameObject genRockR () {
-        return Util.createPrefab("map/prefab/rockr" + (int)(UnityEngine.Random.value * 6), null);
+        return Util.createPrefab("map/prefab/rockr" + (int)(UnityEngine.Random.value * 6), (GameObject)null);
     }
 
     void Start () {
@@ -351,10 +351,10 @@ public class RandomStage : Stage {
             int leftSpr = UnityEngine.Random.Range(0, 6);
             int rightSpr = UnityEngine.Random.Range(0, 6);
 
-            GameObject lu = Util.createPrefab("map/prefab/rockl" + leftSpr + "u", null),
-                   ld = Util.createPrefab("map/prefab/rockl" + leftSpr + "d", null),
-					ru = Util.createPrefab("map/prefab/rockr" + rightSpr + "u", null),
-					rd = Util.createPrefab("map/prefab/rockr" + rightSpr + "d", null);
+            GameObject lu = Util.createPrefab("map/prefab/rockl" + leftSpr + "u", (GameObject)null),
+                   ld = Util.createPrefab("map/prefab/rockl" + leftSpr + "d", (GameObject)null),
+					ru = Util.createPrefab("map/prefab/rockr" + rightSpr + "u", (GameObject)null),
+					rd = Util.createPrefab("map/prefab/rockr" + rightSpr + "d", (GameObject)null);
 
             if (sections.Count == 0) {
                 Util.alignLeft(lu);

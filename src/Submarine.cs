@@ -171,7 +171,7 @@ public class Submarine : MonoBehaviour
 			Vector3 breakPos = other.gameObject.renderer.bounds.center;
 			this.equipment = string.Empty;
 
-			GameObject fxObj = Util.createPrefab("map/effect/breakEffect", null);
+			GameObject fxObj = Util.createPrefab("map/effect/breakEffect", (GameObject)null);
 			fxObj.transform.position = breakPos;
 
 			Main.playEffect("break");
