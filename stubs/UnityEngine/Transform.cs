@@ -1,0 +1,118 @@
+// Stand-in for the engine's Transform and RectTransform: a parent, ordered children and local
+// position, rotation and scale, from which the world values are worked out.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+
+public class Transform : Component {
+    internal Transform parentTransform;
+    internal List<Transform> children = new List<Transform>();
+
+    public Vector3 localPosition;
+    public Quaternion localRotation = Quaternion.identity;
+    public Vector3 localScale = Vector3.one;
+
+    public Transform parent {
+        get { return parentTransform; }
+        set { SetParent(value, true); }
+    }
+
+    public int childCount { get { return children.Count; } }
+
+    public Transform GetChild(int index) {
+        return children[index];
+    }
+
+    public Transform FindChild(string name) {
+        return children.Find(c => c.name == name);
+    }
+
+    public void SetParent(Transform p, bool worldPositionStays = true) {
+        Vector3 pos = position, scale = lossyScale;
+        Quaternion rot = rotation;
+        if (!ReferenceEquals(parentTransform, null)) {
+            parentTransform.children.Remove(this);
+        }
+        parentTransform = ReferenceEquals(p, null) || p.destroyed ? null : p;
+        if (parentTransform != null) {
+            parentTransform.children.Add(this);
+        }
+        if (worldPositionStays) {
+            position = pos;
+            localRotation = parentTransform == null ? rot : Quaternion.Inverse(parentTransform.rotation) * rot;
+            Vector3 ps = parentTransform == null ? Vector3.one : parentTransform.lossyScale;
+            localScale = new Vector3(divide(scale.x, ps.x), divide(scale.y, ps.y), divide(scale.z, ps.z));
+        }
+    }
+
+    static float divide(float a, float b) {
+        return b == 0 ? 0 : a / b;
+    }
+
+    public Vector3 position {
+        get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
+        set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+    }
+
+    public Quaternion rotation {
+        get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+    }
+
+    public Vector3 lossyScale {
+        get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
+    }
+
+    public Vector3 TransformPoint(Vector3 p) {
+        Vector3 v = localRotation * Vector3.Scale(localScale, p) + localPosition;
+        return parentTransform == null ? v : parentTransform.TransformPoint(v);
+    }
+
+    public Vector3 InverseTransformPoint(Vector3 p) {
+        Vector3 v = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
+        v = Quaternion.Inverse(localRotation) * (v - localPosition);
+        return new Vector3(divide(v.x, localScale.x), divide(v.y, localScale.y), divide(v.z, localScale.z));
+    }
+
+    public Vector3 TransformVector(Vector3 v) {
+        v = localRotation * Vector3.Scale(localScale, v);
+        return parentTransform == null ? v : parentTransform.TransformVector(v);
+    }
+
+    public void Rotate(float x, float y, float z) {
+        localRotation = localRotation * Quaternion.Euler(x, y, z);
+    }
+
+    public void Rotate(Vector3 angles) {
+        Rotate(angles.x, angles.y, angles.z);
+    }
+}
+
+public class RectTransform : Transform {
+    public Vector2 sizeDelta = new Vector2(100, 100);
+
+    // Takes the place of the object's plain Transform, keeping its values and family.
+    internal void takeOver(Transform old) {
+        localPosition = old.localPosition;
+        localRotation = old.localRotation;
+        localScale = old.localScale;
+        parentTransform = old.parentTransform;
+        if (parentTransform != null) {
+            parentTransform.children[parentTransform.children.IndexOf(old)] = this;
+        }
+        children = old.children;
+        foreach (Transform c in children) {
+            c.parentTransform = this;
+        }
+    }
+
+    // Bottom left, top left, top right, bottom right, around the centre pivot.
+    public void GetWorldCorners(Vector3[] corners) {
+        float w = sizeDelta.x / 2, h = sizeDelta.y / 2;
+        corners[0] = TransformPoint(new Vector3(-w, -h));
+        corners[1] = TransformPoint(new Vector3(-w, h));
+        corners[2] = TransformPoint(new Vector3(w, h));
+        corners[3] = TransformPoint(new Vector3(w, -h));
+    }
+}
+
+}
