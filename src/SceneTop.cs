@@ -25,6 +25,7 @@ public class SceneTop : MonoBehaviour
         InputHandler.registerClick(this, "statistics", eventStatistics);
         InputHandler.registerClick(this, "shop", eventShop);
         InputHandler.registerClick(this, "powerup", eventPowerup);
+        InputHandler.registerClick(this, "cheat", eventCheat);
         for (int i = 1; i <= 3; i++) {
             Util.deepFind(this, "num" + i).GetComponent<SpriteCounter>().setValue(Profile.getItem(i), false, false);
         }
