@@ -19,10 +19,12 @@ public static class GameStart {
     }
 
     public static void Main(string[] args) {
-        // The project's layers: touches on the UI layer meet nothing in the game.
+        // The project's layers: the UI layer meets nothing in the game, and the drilling hull
+        // passes breakable rocks, which its body breaks.
         for (int layer = 0; layer < 32; layer++) {
             Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("UI"), layer);
         }
+        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("drillPlayer"), LayerMask.NameToLayer("breakRock"));
         Camera cam = tagged("Main Camera", "MainCamera").AddComponent<Camera>();
         cam.orthographicSize = 640;
         cam.transform.position = new Vector3(0, 0, -10);
@@ -33,7 +35,11 @@ public static class GameStart {
         Main main = game.AddComponent<Main>();
         main.anylytic = game.AddComponent<GoogleAnalyticsV3>();
         run(1);
+        commands();
+    }
 
+    // Takes the typed commands until quit, the end of the input, or the game quits.
+    public static void commands() {
         string line;
         while (!Engine.quitting && (line = Console.ReadLine()) != null) {
             string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
