@@ -72,14 +72,7 @@ public abstract class Collider2D : Behaviour {
     }
 
     internal Bounds worldBounds {
-        get {
-            Bounds b = shape;
-            Vector3 lo = b.min, hi = b.max;
-            return Bounds.around(new Vector3[] {
-                transform.TransformPoint(new Vector3(lo.x, lo.y)), transform.TransformPoint(new Vector3(lo.x, hi.y)),
-                transform.TransformPoint(new Vector3(hi.x, hi.y)), transform.TransformPoint(new Vector3(hi.x, lo.y)),
-            });
-        }
+        get { return transform.worldBox(shape); }
     }
 }
 

@@ -92,14 +92,7 @@ public class Renderer : Component {
     internal virtual Bounds localBounds { get { return new Bounds(); } }
 
     public Bounds bounds {
-        get {
-            Bounds b = localBounds;
-            Vector3 lo = b.min, hi = b.max;
-            return Bounds.around(new Vector3[] {
-                transform.TransformPoint(new Vector3(lo.x, lo.y)), transform.TransformPoint(new Vector3(lo.x, hi.y)),
-                transform.TransformPoint(new Vector3(hi.x, hi.y)), transform.TransformPoint(new Vector3(hi.x, lo.y)),
-            });
-        }
+        get { return transform.worldBox(localBounds); }
     }
 
     public bool isVisible {

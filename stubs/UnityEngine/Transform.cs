@@ -78,6 +78,15 @@ public class Transform : Component {
         return parentTransform == null ? v : parentTransform.TransformVector(v);
     }
 
+    // The world box around a local rectangle.
+    internal Bounds worldBox(Bounds local) {
+        Vector3 lo = local.min, hi = local.max;
+        return Bounds.around(new Vector3[] {
+            TransformPoint(new Vector3(lo.x, lo.y)), TransformPoint(new Vector3(lo.x, hi.y)),
+            TransformPoint(new Vector3(hi.x, hi.y)), TransformPoint(new Vector3(hi.x, lo.y)),
+        });
+    }
+
     public void Rotate(float x, float y, float z) {
         localRotation = localRotation * Quaternion.Euler(x, y, z);
     }
