@@ -4,10 +4,6 @@ using System.Text.RegularExpressions;
 public class PlayTest {
     static readonly string[] toPlay = { "wait 3.5", "tap start", "wait 0.1", "tap play", "wait 0.1" };
 
-    static string[] after(string[] first, params string[] more) {
-        return first.Concat(more).ToArray();
-    }
-
     static int counter(string output, string name) {
         MatchCollection found = Regex.Matches(output, "counter " + name + " (\\d+)");
         return int.Parse(found[found.Count - 1].Groups[1].Value);
@@ -39,7 +35,7 @@ public class PlayTest {
         for (int i = 1; i <= 3; i++) {
             game.call("Profile", "incItem", i, 2);
         }
-        string output = game.run(after(toPlay, "wait 1.5", "show"));
+        string output = game.run(GameRun.after(toPlay, "wait 1.5", "show"));
         Assert.Contains("music stage", output);
         Assert.True(counter(output, "sec") >= 1 && counter(output, "dist") > 0 && counter(output, "score") > 0, output);
 
@@ -59,22 +55,13 @@ public class PlayTest {
         Assert.True(sub.transform.position.y < y);
 
         output = game.run("tap icon1", "tap icon2", "tap icon3", "point 360 200", "wait 0.1", "show");
-        inOrder(output, "sound cure", "sound drill", "sound fist", "sound fistShot", "counter num1 1\ncounter num2 1\ncounter num3 1");
-    }
-
-    static void inOrder(string output, params string[] parts) {
-        int at = 0;
-        foreach (string part in parts) {
-            int found = output.IndexOf(part, at, StringComparison.Ordinal);
-            Assert.True(found >= 0, "missing in order: " + part + "\n" + output);
-            at = found + part.Length;
-        }
+        GameRun.inOrder(output, "sound cure", "sound drill", "sound fist", "sound fistShot", "counter num1 1\ncounter num2 1\ncounter num3 1");
     }
 
     [Fact]
     public void pauseResumesReplaysAndExits() {
         GameRun game = GameRun.returning();
-        string output = game.run(after(toPlay, "wait 2", "tap stop", "show", "wait 2", "show", "tap resume", "wait 1.2", "show"));
+        string output = game.run(GameRun.after(toPlay, "wait 2", "tap stop", "show", "wait 2", "show", "tap resume", "wait 1.2", "show"));
         Assert.Contains("touch stop icon1 icon2 icon3 slow resume replay exit", output);
         MatchCollection sec = Regex.Matches(output, "counter sec (\\d+)");
         Assert.Equal(sec[0].Groups[1].Value, sec[1].Groups[1].Value);
@@ -88,11 +75,11 @@ public class PlayTest {
     [Fact]
     public void deathShowsTheResultAndSavesTheRecords() {
         GameRun game = GameRun.returning();
-        game.run(after(toPlay, "wait 2"));
+        game.run(GameRun.after(toPlay, "wait 2"));
         calmSea(game).damage(10);
         string output = game.run("wait 2", "show");
         int depth = counter(output, "depth"), score = counter(output, "score");
-        inOrder(output, "sound gameover", "touch stop icon1 icon2 icon3 slow top ad", "counter hiscore 0\ncounter hidepth 0");
+        GameRun.inOrder(output, "sound gameover", "touch stop icon1 icon2 icon3 slow top ad", "counter hiscore 0\ncounter hidepth 0");
         Assert.True(depth > 0 && score > 0);
         Assert.Equal(score, game.call("Profile", "getHiscore"));
         Assert.Equal(depth, game.call("Profile", "getHidepth"));
@@ -104,13 +91,13 @@ public class PlayTest {
     [Fact]
     public void recordPanelSharesTheDepth() {
         GameRun game = GameRun.returning();
-        game.run(after(toPlay, "wait 2"));
+        game.run(GameRun.after(toPlay, "wait 2"));
         calmSea(game).damage(10);
         string output = game.run("wait 2", "tap top", "wait 0.1", "show", "tap facebook", "tap twitter", "tap line", "tap whatsapp",
             "tap top", "wait 0.1", "tap statistics", "wait 0.1", "show");
         int depth = counter(output, "depth");
         string message = "I%20dived%20" + depth + "m%20deep!!%20Deep%20Deep%20Diver.%20http%3A%2F%2Fdeepdiver.example%2Fget";
-        inOrder(output, "text text New record! Share it with your friends.",
+        GameRun.inOrder(output, "text text New record! Share it with your friends.",
             "facebook signed in\nfacebook post New Record! I dived " + depth + "m deep!!", "open twitter://post?message=" + message,
             "open line://msg/text/" + message, "open whatsapp://send?text=" + message, "screen SceneStat", "counter depth " + depth);
     }
@@ -118,7 +105,7 @@ public class PlayTest {
     [Fact]
     public void hitsCostScoreAndLifeOnceImmunityIsOut() {
         GameRun game = GameRun.returning();
-        game.run(after(toPlay, "wait 2"));
+        game.run(GameRun.after(toPlay, "wait 2"));
         dynamic sub = calmSea(game), fish = null;
         foreach (string what in new string[] { "rock:5:2", "break:10:3", "enemy:5:1" }) {
             string[] w = what.Split(':');
@@ -184,7 +171,7 @@ public class PlayTest {
         Assert.Equal(0f, (float)sub.getHP());
         string output = game.run("tap icon1", "wait 1.6", "show");
         Assert.Equal(3, game.call("Profile", "getItem", 1));
-        inOrder(output, "sound gameover", "touch stop icon1 icon2 icon3 slow top ad");
+        GameRun.inOrder(output, "sound gameover", "touch stop icon1 icon2 icon3 slow top ad");
     }
 
     [Fact]
@@ -193,11 +180,11 @@ public class PlayTest {
         game.call("Profile", "setHiscore", 100000);
         game.call("Profile", "setHidepth", 100000);
         game.call("Profile", "incTotalDepth", 1000);
-        game.run(after(toPlay, "wait 1"));
+        game.run(GameRun.after(toPlay, "wait 1"));
         calmSea(game).damage(10);
         string output = game.run("wait 2", "show", "tap top", "wait 0.1", "show");
         int depth = counter(output, "depth");
-        inOrder(output, "counter hiscore 100000\ncounter hidepth 100000", "screen SceneTop");
+        GameRun.inOrder(output, "counter hiscore 100000\ncounter hidepth 100000", "screen SceneTop");
         Assert.Equal(100000, game.call("Profile", "getHiscore"));
         Assert.Equal(100000, game.call("Profile", "getHidepth"));
         Assert.Equal(1, game.call("Profile", "getPlayCount"));
@@ -247,6 +234,6 @@ public class PlayTest {
         output += game.frames(120);
         Assert.Contains(seen, s => s.StartsWith("boss"));
         Assert.Contains(seen, s => !s.StartsWith("boss"));
-        inOrder(output, "music stage2", "music stage3");
+        GameRun.inOrder(output, "music stage2", "music stage3");
     }
 }
