@@ -91,12 +91,8 @@ public static class Engine {
         GameObject g = o as GameObject;
         if (g == null) {
             Component c = (Component)o;
-            if (c is MonoBehaviour && c.gameObject.activeInHierarchy) {
-                call((MonoBehaviour)c, "OnDestroy", null);
-            }
-            c.destroyed = true;
+            retire(c, c.gameObject.activeInHierarchy);
             c.gameObject.components.Remove(c);
-            behaviours.Remove(c as MonoBehaviour);
             return;
         }
         foreach (Transform child in g.transform.children.ToArray()) {
@@ -104,15 +100,20 @@ public static class Engine {
         }
         bool active = g.activeInHierarchy;
         foreach (Component c in g.components.ToArray()) {
-            if (c is MonoBehaviour && active) {
-                call((MonoBehaviour)c, "OnDestroy", null);
-            }
-            c.destroyed = true;
-            behaviours.Remove(c as MonoBehaviour);
+            retire(c, active);
         }
         g.transform.SetParent(null, false);
         g.destroyed = true;
         objects.Remove(g);
+    }
+
+    // A behaviour on an active object hears OnDestroy before it goes.
+    static void retire(Component c, bool active) {
+        if (c is MonoBehaviour && active) {
+            call((MonoBehaviour)c, "OnDestroy", null);
+        }
+        c.destroyed = true;
+        behaviours.Remove(c as MonoBehaviour);
     }
 
     // Touches are taken in the next frame; the touched object hears OnMouseDown, then OnMouseUp.
