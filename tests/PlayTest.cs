@@ -13,11 +13,20 @@ public class PlayTest {
         return GameRun.field(game.find("ScenePlay"), name).getValue();
     }
 
-    // Stops the sea making more and takes away its fish, so that nothing else meets the submarine.
+    // Stops the sea making more and takes away its fish and pick-ups, so that nothing else meets the submarine;
+    // a section begun before is let finish first.
     static dynamic calmSea(GameRun game) {
         game.find("RandomStage").enabled = false;
-        foreach (dynamic e in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("Enemy"))) {
-            game.call("UnityEngine.Object", "DestroyImmediate", e.gameObject);
+        for (int pass = 0; pass < 2; pass++) {
+            game.frames(pass * 20);
+            foreach (dynamic e in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("Enemy"))) {
+                game.call("UnityEngine.Object", "DestroyImmediate", e.gameObject);
+            }
+            foreach (dynamic c in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("UnityEngine.Collider2D"))) {
+                if (c != null && c.gameObject.name.StartsWith("item")) {
+                    game.call("UnityEngine.Object", "DestroyImmediate", c.gameObject);
+                }
+            }
         }
         return game.find("Submarine");
     }
@@ -39,7 +48,7 @@ public class PlayTest {
         Assert.Contains("music stage", output);
         Assert.True(counter(output, "sec") >= 1 && counter(output, "dist") > 0 && counter(output, "score") > 0, output);
 
-        dynamic sub = game.find("Submarine");
+        dynamic sub = calmSea(game);
         float x = sub.transform.position.x;
         game.run("hold LeftArrow", "wait 0.5", "release LeftArrow");
         Assert.True(sub.transform.position.x < x);
@@ -54,8 +63,11 @@ public class PlayTest {
         game.run("up", "wait 0.5");
         Assert.True(sub.transform.position.y < y);
 
+        // A pick-up on the way may have added to a slot already.
+        int[] held = { 0, (int)game.call("Profile", "getItem", 1), (int)game.call("Profile", "getItem", 2), (int)game.call("Profile", "getItem", 3) };
         output = game.run("tap icon1", "tap icon2", "tap icon3", "point 360 200", "wait 0.1", "show");
-        GameRun.inOrder(output, "sound cure", "sound drill", "sound fist", "sound fistShot", "counter num1 1\ncounter num2 1\ncounter num3 1");
+        GameRun.inOrder(output, "sound cure", "sound drill", "sound fist", "sound fistShot",
+            "counter num1 " + (held[1] - 1) + "\ncounter num2 " + (held[2] - 1) + "\ncounter num3 " + (held[3] - 1));
     }
 
     [Fact]
