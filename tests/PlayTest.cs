@@ -13,19 +13,16 @@ public class PlayTest {
         return GameRun.field(game.find("ScenePlay"), name).getValue();
     }
 
-    // Stops the sea making more and takes away its fish and pick-ups, so that nothing else meets the submarine;
-    // a section begun before is let finish first.
+    // Stops the sea making more (a disabled stage's coroutines wait) and takes away its fish and pick-ups,
+    // so that nothing else meets the submarine.
     static dynamic calmSea(GameRun game) {
         game.find("RandomStage").enabled = false;
-        for (int pass = 0; pass < 2; pass++) {
-            game.frames(pass * 20);
-            foreach (dynamic e in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("Enemy"))) {
-                game.call("UnityEngine.Object", "DestroyImmediate", e.gameObject);
-            }
-            foreach (dynamic c in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("UnityEngine.Collider2D"))) {
-                if (c != null && c.gameObject.name.StartsWith("item")) {
-                    game.call("UnityEngine.Object", "DestroyImmediate", c.gameObject);
-                }
+        foreach (dynamic e in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("Enemy"))) {
+            game.call("UnityEngine.Object", "DestroyImmediate", e.gameObject);
+        }
+        foreach (dynamic c in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("UnityEngine.Collider2D"))) {
+            if (c != null && c.gameObject.name.StartsWith("item")) {
+                game.call("UnityEngine.Object", "DestroyImmediate", c.gameObject);
             }
         }
         return game.find("Submarine");
