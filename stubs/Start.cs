@@ -18,6 +18,16 @@ public static class GameStart {
         }
     }
 
+    // Touches the target at a screen point for a frame, and lets go in the next where asked.
+    static void press(GameObject target, Vector3 at, bool release) {
+        Engine.touchDown(target, at);
+        run(1);
+        if (release) {
+            Engine.touchUp();
+            run(1);
+        }
+    }
+
     public static void Main(string[] args) {
         // The project's layers: the UI layer meets nothing in the game, and the drilling hull
         // passes breakable rocks, which its body breaks.
@@ -55,12 +65,7 @@ public static class GameStart {
                     Console.WriteLine("nothing to touch named " + rest);
                     break;
                 }
-                Engine.touchDown(target, Engine.screenPoint(target));
-                run(1);
-                if (w[0] == "tap") {
-                    Engine.touchUp();
-                    run(1);
-                }
+                press(target, Engine.screenPoint(target), w[0] == "tap");
                 break;
             case "up":
                 Engine.touchUp();
@@ -68,10 +73,7 @@ public static class GameStart {
                 break;
             case "point":
                 Vector3 p = new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
-                Engine.touchDown(Engine.touchableAt(p), p);
-                run(1);
-                Engine.touchUp();
-                run(1);
+                press(Engine.touchableAt(p), p, true);
                 break;
             case "key":
                 KeyCode key = Enum.Parse<KeyCode>(rest);
@@ -107,7 +109,7 @@ public static class GameStart {
         Console.WriteLine("screen " + string.Join(" ", UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour))
             .Where(b => b.GetType().Name.StartsWith("Scene")).Select(b => b.GetType().Name)));
         Console.WriteLine("touch " + string.Join(" ", UnityEngine.Object.FindObjectsOfType(typeof(Collider2D)).Cast<Collider2D>()
-            .Where(c => c.enabled && c.gameObject.all<MonoBehaviour>().Any(b => Engine.handles(b, "OnMouseDown")))
+            .Where(c => c.enabled && Engine.listens(c.gameObject))
             .Select(c => c.name).Distinct()));
         foreach (SpriteCounter c in UnityEngine.Object.FindObjectsOfType(typeof(SpriteCounter))) {
             Console.WriteLine("counter " + c.name + " " + c.getValue());

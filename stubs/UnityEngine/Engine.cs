@@ -45,8 +45,9 @@ public static class Engine {
         }
     }
 
-    internal static bool handles(MonoBehaviour b, string message) {
-        return findMethod(b.GetType(), message) != null;
+    // Whether one of the object's behaviours takes touches.
+    internal static bool listens(GameObject g) {
+        return g.all<MonoBehaviour>().Any(b => findMethod(b.GetType(), "OnMouseDown") != null);
     }
 
     // Sends the message to the running behaviours of one object, in the order they were added.
@@ -145,7 +146,7 @@ public static class Engine {
     // The newest active object with a collider under a screen point that listens to touches.
     public static GameObject touchableAt(Vector3 screenPosition) {
         Vector3 p = Camera.main.ScreenToWorldPoint(screenPosition);
-        return objects.LastOrDefault(g => g.activeInHierarchy && g.all<MonoBehaviour>().Any(b => handles(b, "OnMouseDown"))
+        return objects.LastOrDefault(g => g.activeInHierarchy && listens(g)
             && g.all<Collider2D>().Any(c => c.enabled && c.worldBounds.overlaps2D(new Bounds(p, new Vector3(0.01f, 0.01f)))));
     }
 

@@ -39,19 +39,19 @@ public class AudioSource : Behaviour {
     public float volume = 1;
     public bool loop;
 
-    static string clipName(AudioClip c) {
-        return c == null ? "none" : c.name;
+    static void say(string kind, AudioClip c, float volume) {
+        Console.WriteLine(kind + " " + (c == null ? "none" : c.name) + " volume " + volume.ToString("0.###", CultureInfo.InvariantCulture));
     }
 
     public void Play() {
-        Console.WriteLine("music " + clipName(clip) + " volume " + volume.ToString("0.###", CultureInfo.InvariantCulture));
+        say("music", clip, volume);
     }
 
     public void Stop() {
     }
 
     public void PlayOneShot(AudioClip clip, float volumeScale) {
-        Console.WriteLine("sound " + clipName(clip) + " volume " + (volume * volumeScale).ToString("0.###", CultureInfo.InvariantCulture));
+        say("sound", clip, volume * volumeScale);
     }
 }
 

@@ -78,13 +78,18 @@ public class Transform : Component {
         return parentTransform == null ? v : parentTransform.TransformVector(v);
     }
 
-    // The world box around a local rectangle.
-    internal Bounds worldBox(Bounds local) {
+    // A local rectangle's corners in world space: bottom left, top left, top right, bottom right.
+    internal Vector3[] worldCorners(Bounds local) {
         Vector3 lo = local.min, hi = local.max;
-        return Bounds.around(new Vector3[] {
+        return new Vector3[] {
             TransformPoint(new Vector3(lo.x, lo.y)), TransformPoint(new Vector3(lo.x, hi.y)),
             TransformPoint(new Vector3(hi.x, hi.y)), TransformPoint(new Vector3(hi.x, lo.y)),
-        });
+        };
+    }
+
+    // The world box around a local rectangle.
+    internal Bounds worldBox(Bounds local) {
+        return Bounds.around(worldCorners(local));
     }
 
     public void Rotate(float x, float y, float z) {
@@ -114,13 +119,9 @@ public class RectTransform : Transform {
         }
     }
 
-    // Bottom left, top left, top right, bottom right, around the centre pivot.
+    // Around the centre pivot.
     public void GetWorldCorners(Vector3[] corners) {
-        float w = sizeDelta.x / 2, h = sizeDelta.y / 2;
-        corners[0] = TransformPoint(new Vector3(-w, -h));
-        corners[1] = TransformPoint(new Vector3(-w, h));
-        corners[2] = TransformPoint(new Vector3(w, h));
-        corners[3] = TransformPoint(new Vector3(w, -h));
+        worldCorners(new Bounds(Vector3.zero, sizeDelta)).CopyTo(corners, 0);
     }
 }
 
