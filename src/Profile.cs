@@ -80,6 +80,7 @@ public class Profile : MonoBehaviour
     }
 
     public static void reset() {
+        initilize();
         storage.count = 0;
         storage.hidepth = 0;
         storage.hiscore = 0;

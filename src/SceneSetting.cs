@@ -75,8 +75,8 @@ public class SceneSetting : MonoBehaviour {
     }
 
     public Setting getSetting() {
-		Setting set = new Setting();
-		// Only sound and music are read from the buttons; shake and finger stay false.
+		Setting set = loadSetting();
+		// Only sound and music are read from the buttons; shake and finger keep their stored values.
 		set.sound = soundOn.getValue() == 1;
 		set.music = musicOn.getValue() == 1;
 		return set;

@@ -16,8 +16,8 @@ public class ValueSprite : MonoBehaviour {
 	}
 
 	public void setValue(int value) {
-		// An equal value skips the reload, so setValue(0) on a fresh instance shows nothing.
-		if (value == this.value) return;
+		// An equal value skips the reload once its sprite is shown.
+		if (value == this.value && transform.childCount > 0) return;
 
 		this.value = value;
 		show();

@@ -34,8 +34,14 @@ public class MenuTest {
     [Fact]
     public void settingsSwitchMusicAndSoundAndTheNextStartAppliesThem() {
         GameRun game = new GameRun();
-        string output = game.run("wait 3.5", "tap setting", "wait 0.1", "tap musicOff", "tap soundOff", "show", "tap left", "wait 0.1", "show");
+        game.run("wait 3.5", "tap setting", "wait 0.1");
+        foreach (dynamic s in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("ValueSprite"))) {
+            Assert.Equal(1, s.transform.childCount);
+        }
+        string output = game.run("tap musicOff", "tap soundOff", "show", "tap left", "wait 0.1", "show");
         GameRun.inOrder(output, "switch musicOn 0\nswitch musicOff 1\nswitch soundOn 0\nswitch soundOff 1", "sound click volume 0\n", "screen SceneTitle");
+        dynamic saved = game.call("SceneSetting", "loadSetting");
+        Assert.True(saved.shake && saved.finger);
 
         output = new GameRun(game.saveDir).run("wait 3.5", "tap help");
         GameRun.inOrder(output, "music title volume 0\n", "sound click volume 0\n");

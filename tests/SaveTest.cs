@@ -15,6 +15,13 @@ public class SaveTest {
         Assert.Equal(3, again.call("Profile", "getItem", 2));
         Assert.Equal(450, again.call("Profile", "getHiscore"));
         Assert.Equal(1, again.call("Profile", "getPlayCount"));
+
+        // Records reset first thing after a start keep the stones and items.
+        GameRun reset = new GameRun(first.saveDir);
+        reset.call("Profile", "reset");
+        Assert.Equal(0, reset.call("Profile", "getHiscore"));
+        Assert.Equal(12, reset.call("Profile", "getStone"));
+        Assert.Equal(3, reset.call("Profile", "getItem", 2));
     }
 
     [Fact]
