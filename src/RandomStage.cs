@@ -17,7 +17,7 @@ public class RandomStage : Stage {
     static List<EnemySetting> esTable;
     static List<int[]> enemyTable;
 
-    int worldIndex;
+    int worldIndex = -1;
 
     static Sprite[] background;
     static Sprite[] sea;
@@ -272,7 +272,7 @@ public class RandomStage : Stage {
             switchDist -= 5120;
         }
         for (int total = 0; total < 20; total ++) {
-            GameObject obj = Util.createSprite(item[worldIndex][UnityEngine.Random.Range(0, item[worldIndex].Count - 1)]);
+            GameObject obj = Util.createSprite(item[worldIndex][UnityEngine.Random.Range(0, item[worldIndex].Count)]);
             obj.transform.localScale = new Vector3(100, 100, 1);
             obj.transform.position = new Vector3(UnityEngine.Random.value > 0.5f ? l + UnityEngine.Random.Range(0, 45) : r - UnityEngine.Random.Range(0, 45), UnityEngine.Random.Range(b, t), 0);
             obj.renderer.sortingLayerName = "frontItem";
@@ -281,7 +281,7 @@ public class RandomStage : Stage {
         }
         if (wide_item[worldIndex].Count > 0) {
             for (int total = UnityEngine.Random.Range(0, 5) ; total > 0; total --) {
-                GameObject obj = Util.createSprite(wide_item[worldIndex][UnityEngine.Random.Range(0, wide_item[worldIndex].Count - 1)]);
+                GameObject obj = Util.createSprite(wide_item[worldIndex][UnityEngine.Random.Range(0, wide_item[worldIndex].Count)]);
                 Util.fitRectCenter(obj, 0, 0, 0, 0);
                 Vector3 p = obj.transform.position;
                 p.y = UnityEngine.Random.Range(b, t);

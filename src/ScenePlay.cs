@@ -39,6 +39,8 @@ public class ScenePlay : MonoBehaviour {
     private SpriteCounter[] numItem;
 
     private int maxdist = 0;
+    private bool newRecord;
+    private Action<string> getItem;
 
     void Start() {
         Ad.requstResult();
@@ -59,10 +61,15 @@ public class ScenePlay : MonoBehaviour {
         stage.transform.SetParent(transform);
 
         second = 0;
+        maxdist = 0;
 
-        // The UI is built only once; replaying a stage reuses it and only replaces the stage.
+        // The UI is built only once; replaying a stage reuses it, replaces the stage, starts the
+        // score again and hands the new player the pick-up handler.
         if (canvasUI == null) {
             buildUI();
+        } else {
+            score.setValue(0, false, false);
+            stage.getPlayer().eventGetItem += getItem;
         }
         // The part before the first '-' picks the background, so "stage2-3" uses "stage2". A name
         // without '-' makes IndexOf return -1 and Substring throws.
@@ -177,9 +184,7 @@ public class ScenePlay : MonoBehaviour {
 
     private void finishResultAd() {
         Ad.eventResultDismiss -= finishResultAd;
-        // showResult has already saved the new records, so matching the stored best score or depth
-        // means this run set a record.
-        if (Profile.getHiscore() == score.getValue() || Profile.getHidepth() == dist.getValue()) {
+        if (newRecord) {
             showHiscore();
         } else {
             eventTop();
@@ -223,7 +228,8 @@ public class ScenePlay : MonoBehaviour {
 
         // This check runs before the records are saved below, so it still sees the old best
         // values.
-        if (Profile.getHiscore() < score.getValue() || Profile.getHidepth() < dist.getValue()) {
+        newRecord = Profile.getHiscore() < score.getValue() || Profile.getHidepth() < dist.getValue();
+        if (newRecord) {
             InputHandler.registerClick(canvasUI, "top", () => {
                 showHiscore();
             });
@@ -322,7 +328,7 @@ public class ScenePlay : MonoBehaviour {
         }
         // "item1" is used as soon as it is picked up; the others add one to a stored count. Note
         // item4 goes to slot 2 and item3 to slot 3.
-        stage.getPlayer().eventGetItem += (obj) => {
+        stage.getPlayer().eventGetItem += getItem = (obj) => {
             switch (obj) {
                 case "item1":
                     stage.getPlayer().useItem(obj);

@@ -48,9 +48,8 @@ public class SonicAttack : MonoBehaviour {
                 GameObject n = Util.createPrefab("object/attack/3/" + (int)(Random.value * 7), this);
                 Util.scale(n, 0, height);
                 n.transform.Rotate(0, 0, -Util.arg(direction));
-                // Offset grows with the queue length, so each new segment sits one step further
-                // along direction.
-                n.transform.position = g.transform.position + direction * Util.getWidth() / 160 * que.Count;
+                // Each new segment sits one step further along direction than the one that spawns it.
+                n.transform.position = g.transform.position + direction * Util.getWidth() / 160;
                 newQue.Enqueue(n);
             }
 

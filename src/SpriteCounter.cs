@@ -78,11 +78,11 @@ public class SpriteCounter : MonoBehaviour
 
     public void setValue(int value, bool animate = false, bool sound = false)
     {
-        adjust();
         counter = value;
         if (!animate) {
             printCounter = value;
         }
+        adjust();
         printValue(printCounter);
         this.sound = sound;
     }
@@ -142,7 +142,7 @@ public class SpriteCounter : MonoBehaviour
         if (resourcePath != null) {
             rs.Clear();
             for (int i = transform.childCount - 1; i >= 0; i--) {
-                GameObject.Destroy(transform.GetChild(i).gameObject);
+                GameObject.DestroyImmediate(transform.GetChild(i).gameObject);
             }
             digits = new Sprite[10];
             for (int i = 0; i < 10; i++) {

@@ -141,6 +141,24 @@ public class PlayTest {
         game.prefab("map/prefab/rockr1d").transform.position = sub.transform.position;
         game.frames(1);
         Assert.Equal(before, (float)sub.getHP());
+
+        dynamic scoreCounter = GameRun.field(game.find("ScenePlay"), "score");
+        scoreCounter.setValue(-5, false, false);
+        Assert.Equal(0, scoreCounter.getValue());
+    }
+
+    [Fact]
+    public void aStageSetAgainOnThePlayScreenScoresAfreshAndTakesPickUps() {
+        GameRun game = GameRun.returning();
+        game.run(GameRun.after(toPlay, "wait 2"));
+        game.call(game.find("ScenePlay"), "setStage", "stage1-6");
+        dynamic stage = game.find("RandomStage"), sub = calmSea(game);
+        game.run("wait 1");
+        Assert.True(counterOf(game, "dist") > 0);
+        Assert.Equal(10 * counterOf(game, "dist"), counterOf(game, "score"));
+        game.call(stage, "createItem", 1, (float)sub.transform.position.x, (float)sub.transform.position.y);
+        game.frames(1);
+        Assert.Equal(1, game.call("Profile", "getItem", 1));
     }
 
     [Fact]
@@ -222,6 +240,15 @@ public class PlayTest {
             made.transform.position = sub.transform.position;
             game.frames(2);
             Assert.Equal(0.9f, (float)sub.getHP(), 3);
+            if (attack == "sonic") {
+                // Each segment comes one step (720 / 160) further on than the one before.
+                game.frames(30);
+                float[] xs = ((System.Collections.IEnumerable)GameRun.field(made, "que")).Cast<dynamic>().Select(g => (float)g.transform.position.x).ToArray();
+                Assert.True(xs.Length > 2);
+                for (int i = 1; i < xs.Length; i++) {
+                    Assert.Equal(4.5f, xs[i] - xs[i - 1], 3);
+                }
+            }
             game.frames(600);
             Assert.Null(game.find(attack == "stone" ? "attackStone" : attack == "spray" ? "SprayAttack" : "SonicAttack"));
         }
@@ -231,9 +258,11 @@ public class PlayTest {
     public void seaAreasEnemiesAndABossComeAsTheSubmarineDives() {
         GameRun game = GameRun.returning();
         string output = game.run(toPlay);
+        // The first section is in the first sea area.
+        Assert.Equal(0, GameRun.field(game.find("RandomStage"), "worldIndex"));
         dynamic sub = game.find("Submarine");
         HashSet<string> seen = new HashSet<string>();
-        for (int i = 0; i < 90 && !seen.Any(s => s.StartsWith("boss")); i++) {
+        for (int i = 0; i < 90 && !(seen.Any(s => s.StartsWith("boss")) && output.Contains("music stage3")); i++) {
             sub.useItem("item5");
             output += game.frames(60);
             foreach (object e in (Array)game.call("UnityEngine.Object", "FindObjectsOfType", game.type("Enemy"))) {
@@ -243,6 +272,6 @@ public class PlayTest {
         output += game.frames(120);
         Assert.Contains(seen, s => s.StartsWith("boss"));
         Assert.Contains(seen, s => !s.StartsWith("boss"));
-        GameRun.inOrder(output, "music stage2", "music stage3");
+        GameRun.inOrder(output, "music stage1", "music stage2", "music stage3");
     }
 }
