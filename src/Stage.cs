@@ -147,7 +147,9 @@ public class Stage : MonoBehaviour {
 						GameObject obj = generateLayerObject(name + "_" + x + "_" + y, newdata, layerid, materials, true);
 						if (name == "button" || name == "buttom" || name == "bottom") {
 							// Button layers only detect contact and do not block movement.
-							obj.collider2D.isTrigger = true;
+							foreach (Collider2D c in obj.GetComponents<Collider2D>()) {
+								c.isTrigger = true;
+							}
 						}
 					}
 				}
@@ -301,7 +303,7 @@ public class Stage : MonoBehaviour {
 								coll.SetPath(i, ps);
 							}
 							coll.enabled = true;
-							renderer.collider2D.sharedMaterial = obstacleMaterial;
+							coll.sharedMaterial = obstacleMaterial;
 							Destroy(obj);
 						}
 					}
@@ -339,12 +341,17 @@ public class Stage : MonoBehaviour {
 	}
 
 	void createByMesh(int tsid, uint tileid, int x, int y, int dx, int dy, int xx, int yy, List<Vector3> vertices, List<Vector2> uv, List<int> triangles) {
+		// A diagonal flip swaps the block's width and height in the source image.
+		int imgdx = dx, imgdy = dy;
+		if ((tileid & FD) != 0) {
+			swap(ref imgdx, ref imgdy);
+		}
 		// Subtracting one pixel and offsetting by one keeps the UVs inside the block's source
 		// area.
-		float width = (float)(tileset[tsid].width * dx - 1) / tileset[tsid].imgWidth,
-			height = (float)(tileset[tsid].height * dy - 1) / tileset[tsid].imgHeight;
+		float width = (float)(tileset[tsid].width * imgdx - 1) / tileset[tsid].imgWidth,
+			height = (float)(tileset[tsid].height * imgdy - 1) / tileset[tsid].imgHeight;
 		float mx = (float)(xx * tileset[tsid].width + 1) / tileset[tsid].imgWidth;
-		float my = (float)((tileset[tsid].row - 1 - (yy + dy - 1)) * (int)tileset[tsid].height + tileset[tsid].imgHeight % tileset[tsid].height + 1) / tileset[tsid].imgHeight;
+		float my = (float)((tileset[tsid].row - 1 - (yy + imgdy - 1)) * (int)tileset[tsid].height + tileset[tsid].imgHeight % tileset[tsid].height + 1) / tileset[tsid].imgHeight;
 		Vector2[] vs = {
 			new Vector2(mx, my),
 			new Vector2(mx, my + height),
@@ -398,8 +405,8 @@ public class Stage : MonoBehaviour {
 		// The flag is set when any pixel in the area is non-transparent; fully transparent areas
 		// get no collider.
 		bool allAlpha0 = false;
-		for (int i = (int)r.xMin; i <= r.xMax; i++) {
-			for (int j = (int)r.yMin; j <= r.yMax; j++) {
+		for (int i = (int)r.xMin; i < r.xMax; i++) {
+			for (int j = (int)r.yMin; j < r.yMax; j++) {
 				if (tileset[tsid].texture.GetPixel(i, j).a > 0) {
 					allAlpha0 = true;
 				}

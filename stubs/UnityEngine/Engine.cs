@@ -47,12 +47,12 @@ public static class Engine {
 
     // Whether one of the object's behaviours takes touches.
     internal static bool listens(GameObject g) {
-        return g.all<MonoBehaviour>().Any(b => findMethod(b.GetType(), "OnMouseDown") != null);
+        return g.GetComponents<MonoBehaviour>().Any(b => findMethod(b.GetType(), "OnMouseDown") != null);
     }
 
     // Sends the message to the running behaviours of one object, in the order they were added.
     internal static void send(GameObject g, string message, object arg) {
-        foreach (MonoBehaviour b in g.all<MonoBehaviour>()) {
+        foreach (MonoBehaviour b in g.GetComponents<MonoBehaviour>()) {
             if (b.running) {
                 call(b, message, arg);
             }
@@ -140,14 +140,14 @@ public static class Engine {
 
     // The active object of that name that has a collider, the newest first.
     public static GameObject touchable(string name) {
-        return objects.LastOrDefault(g => g.name == name && g.activeInHierarchy && g.all<Collider2D>().Any(c => c.enabled));
+        return objects.LastOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponents<Collider2D>().Any(c => c.enabled));
     }
 
     // The newest active object with a collider under a screen point that listens to touches.
     public static GameObject touchableAt(Vector3 screenPosition) {
         Vector3 p = Camera.main.ScreenToWorldPoint(screenPosition);
         return objects.LastOrDefault(g => g.activeInHierarchy && listens(g)
-            && g.all<Collider2D>().Any(c => c.enabled && c.worldBounds.overlaps2D(new Bounds(p, new Vector3(0.01f, 0.01f)))));
+            && g.GetComponents<Collider2D>().Any(c => c.enabled && c.worldBounds.overlaps2D(new Bounds(p, new Vector3(0.01f, 0.01f)))));
     }
 
     public static Vector3 screenPoint(GameObject g) {

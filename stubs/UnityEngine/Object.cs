@@ -173,7 +173,7 @@ public sealed class GameObject : Object {
         return null;
     }
 
-    internal IEnumerable<T> all<T>() where T : Component {
+    public T[] GetComponents<T>() where T : Component {
         return components.OfType<T>().Where(c => !c.destroyed).ToArray();
     }
 

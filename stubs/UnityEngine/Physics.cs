@@ -187,13 +187,13 @@ public static class Physics2D {
     internal static void step(float dt) {
         foreach (GameObject g in Engine.objects.ToArray()) {
             if (g.activeInHierarchy) {
-                foreach (Rigidbody2D body in g.all<Rigidbody2D>()) {
+                foreach (Rigidbody2D body in g.GetComponents<Rigidbody2D>()) {
                     body.step(dt);
                 }
             }
         }
         List<Collider2D> colliders = Engine.objects.Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.all<Collider2D>()).Where(c => c.enabled).ToList();
+            .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
         List<Bounds> boxes = colliders.Select(c => c.worldBounds).ToList();
         List<Rigidbody2D> bodies = colliders.Select(c => c.attachedRigidbody).ToList();
         HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
