@@ -211,7 +211,7 @@ public class Main : MonoBehaviour {
 
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape)) {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
             Ad.showInterstitial();
         }
     }

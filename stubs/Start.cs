@@ -78,11 +78,13 @@ public static class GameStart {
             case "key":
                 KeyCode key = Enum.Parse<KeyCode>(rest);
                 Input.held.Add(key);
+                Input.pressed.Add(key);
                 run(1);
                 Input.held.Remove(key);
                 break;
             case "hold":
                 Input.held.Add(Enum.Parse<KeyCode>(rest));
+                Input.pressed.Add(Enum.Parse<KeyCode>(rest));
                 break;
             case "release":
                 Input.held.Remove(Enum.Parse<KeyCode>(rest));

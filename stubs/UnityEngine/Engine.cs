@@ -197,6 +197,7 @@ public static class Engine {
                 call(b, "Update", null);
             }
         }
+        Input.pressed.Clear();
         foreach (Coroutine c in coroutines.ToArray()) {
             if (c.owner.destroyed) {
                 c.done = true;

@@ -20,11 +20,14 @@ public enum KeyCode { None, Escape, Space, LeftArrow, RightArrow, UpArrow, DownA
 
 public static class Input {
     internal static HashSet<KeyCode> held = new HashSet<KeyCode>();
+    // Keys that went down since the last frame's updates.
+    internal static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
     internal static bool touchedThisFrame;
     internal static Vector3 touchPosition;
     internal static Vector3 tilt;
 
     public static bool GetKey(KeyCode key) { return held.Contains(key); }
+    public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
     public static bool GetMouseButtonDown(int button) { return button == 0 && touchedThisFrame; }
     public static Vector3 mousePosition { get { return touchPosition; } }
     public static Vector3 acceleration { get { return tilt; } }
